@@ -93,7 +93,6 @@ public class BarBackManager : MonoBehaviour
         InstantiateBar(vector3, isBuyBar, barNum);
       }
     }
-    isFirstTime = false;
   }
 
   private void InstantiateBar(Vector3 vec, bool isBuyBar, int barNum)
@@ -196,6 +195,7 @@ public class BarBackManager : MonoBehaviour
       isFirstTime = true;
       //再度生成させる
       CreateBar();
+      isFirstTime = false;
       _isLevelUpDone = true;
     }
     else
