@@ -45,16 +45,11 @@ public class iTween : MonoBehaviour
   void Update()
   {
     elapsed += Time.deltaTime;
-    float t = System.Math.Min(elapsed / Get("time", 1), 1);
+    float t = elapsed / Get("time", 1);
     // "pingpong" goes back and forth until the object goes.
     bool loop = (string)args["looptype"] == "pingpong";
-    if (loop)
-    {
-      t = elapsed / Get("time", 1) % 2;
-      if (t > 1) t = 2 - t;
-    }
-
-    Vector3 zero = new Vector3(0, 0, 0), by = Given(zero);
+    t = loop ? 1 - System.Math.Abs(t % 2 - 1) : System.Math.Min(t, 1);
+    Vector3 by = Given(new Vector3(0, 0, 0));
     switch (kind)
     {
       case "MoveTo": transform.localPosition = Lerp(start, Given(start), t); break;
