@@ -23,8 +23,8 @@ namespace UnityEngine
 
   public struct Color
   {
-    public float r, g, b, a;
-    public static Color white => new Color { r = 1, g = 1, b = 1, a = 1 };
+    public float a;
+    public static Color white => new Color { a = 1 };
   }
 
   public static class Time
