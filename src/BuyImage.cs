@@ -6,6 +6,8 @@ public class BuyImage : MonoBehaviour
     public Text needMoneyText;
 
     private GameObject _go;
+    // Set by Disappear: the buttons of a window that is fading out do nothing.
+    private bool _isClosing = false;
 
     // Start is called before the first frame update
     void Start()
@@ -29,6 +31,8 @@ public class BuyImage : MonoBehaviour
 
     public void Disappear()
     {
+        if(_isClosing) { return; }
+        _isClosing = true;
         // This clears the shared window lock at once, so another bar can be tapped while this
         // window is still fading out.
         _go.GetComponent<BarPf>().isWindowFalse();
@@ -40,6 +44,7 @@ public class BuyImage : MonoBehaviour
 
     public void BuyBar()
     {
+        if(_isClosing) { return; }
         bool isBuy = BuyCostManager.BuyBar1();
         if(isBuy)
         {

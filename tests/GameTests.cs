@@ -83,8 +83,9 @@ public class GameTests
   [Fact]
   public void Buy_ChargesThePriceLightsTheBarAndClosesTheWindow()
   {
+    // The second buy presses the button of the window that is fading out: it charges nothing.
     Save(10, 0, 1);
-    string output = Play("tap 0", "buy", "tap 1", "show", "buy", "wait 0.5", "show", "tap 2", "show");
+    string output = Play("tap 0", "buy", "tap 1", "show", "buy", "buy", "wait 0.5", "show", "tap 2", "show");
     Assert.Equal(new[] { "3", "none", "6" }, Seen(output, "buy window"));
     Assert.Equal(new[] { "10", "7", "7" }, Seen(output, "points"));
     Assert.Equal(new[] { '0', '2', '2' }, Bar(output, 0));
