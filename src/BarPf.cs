@@ -26,7 +26,7 @@ public class BarPf : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        _background = GameObject.Find("Background").gameObject;
+        _background = GameObject.Find("Background");
         this.gameObject.SetActive(true);
     }
 

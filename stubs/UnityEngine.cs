@@ -125,7 +125,6 @@ namespace UnityEngine
       Engine.objects.Add(this);
     }
 
-    public GameObject gameObject => this;
     public bool activeSelf => active;
     public bool activeInHierarchy => alive && active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
     public void SetActive(bool value) => active = value;
