@@ -19,7 +19,7 @@ public class BarBackManager : MonoBehaviour
 
   private const int POINT_INIT = 0;
 
-  private static int _point = 0;
+  private static int _point = POINT_INIT;
   private static int _pointPool = 0;
   /// <summary>
   /// The balance is capped just below this value.
@@ -167,7 +167,7 @@ public class BarBackManager : MonoBehaviour
     // On a first run, isFirstTime stays true, so CreateBar clears every saved bar flag.
     if(_saveJson.isFirstTime)
     {
-      _point = 0;
+      _point = POINT_INIT;
     }
     else
     {
