@@ -60,8 +60,8 @@ public class BuyImage : MonoBehaviour
     }
 
     private void SetAlpah(float n){
-        Color flag = GetComponent<Image>().color;
-        flag.a = n;
-        GetComponent<Image>().color = flag;
+        Color color = GetComponent<Image>().color;
+        color.a = n;
+        GetComponent<Image>().color = color;
     }
 }

@@ -14,8 +14,8 @@ public class UpDestroy : MonoBehaviour
     }
 
     void SetAlpah(float n){
-        Color flag = GetComponent<UnityEngine.UI.Image>().color;
-        flag.a = n;
-        GetComponent<UnityEngine.UI.Image>().color = flag;
+        Color color = GetComponent<UnityEngine.UI.Image>().color;
+        color.a = n;
+        GetComponent<UnityEngine.UI.Image>().color = color;
     }
 }
