@@ -83,14 +83,14 @@ public class BarBackManager : MonoBehaviour
         //y座標
         float y = -510 + j * 40;
 
-        Vector3 vector3 = new Vector3(x, y, 0);
+        Vector3 position = new Vector3(x, y, 0);
         if(isFirstTime)
         {
           //4ステージのIsBuyBar情報を初期化する
           SaveManager.InitBar(barNum);
         }
         bool isBuyBar = SaveManager.GetIsBuyBar(barNum);
-        InstantiateBar(vector3, isBuyBar, barNum);
+        InstantiateBar(position, isBuyBar, barNum);
       }
     }
   }
