@@ -16,7 +16,6 @@ public class AdEffectTestText : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        int adEffect = AdManager.AdEffect;
-      adText.text = "adEffect = " + adEffect;
+        adText.text = "adEffect = " + AdManager.AdEffect;
     }
 }

@@ -12,9 +12,7 @@ public class BuyCostManager
     public static int GetBuyBar1Cost()
     {
         // The cost grows linearly. The first purchase is free and the 11th costs 30.
-        int needCost = buyCount * increaceCost;
-
-        return needCost;
+        return buyCount * increaceCost;
     }
 
     public static bool BuyBar1()

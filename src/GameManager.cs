@@ -18,8 +18,7 @@ public class GameManager : MonoBehaviour
   // Update is called once per frame
   void Update()
   {
-    int level = SaveManager.Level;//レベル読み込み
-    levelNumText.text = "" + level;
+    levelNumText.text = "" + SaveManager.Level;//レベル読み込み
 
     // This drives an autosave every 30 seconds. Each save also spawns a notice on UIBack.
     _time += Time.deltaTime;
